@@ -43,6 +43,12 @@ namespace DidYouLikeIt.Pages
             // Show the ApplicationBar minimized
             ApplicationBar.Mode = ApplicationBarMode.Minimized;
 
+            // Add the button that lists the polls the back end serves
+            ApplicationBarIconButton scanPollsButton = new ApplicationBarIconButton(new Uri("/Images/services.png", UriKind.Relative));
+            scanPollsButton.Text = DyliAppResources.AppBarScanServicesButtonText;
+            scanPollsButton.Click += new EventHandler(scanPollsButton_Click);
+            ApplicationBar.Buttons.Add(scanPollsButton);
+
             // Add a MenuItem with a event handler
             ApplicationBarMenuItem abMenuItem = new ApplicationBarMenuItem(DyliAppResources.AppBarAboutMenuItemText);
             abMenuItem.Click += new EventHandler(aboutMenuItem_Click);

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.DataVisualization.Charting;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
 using Microsoft.Phone.Controls;
@@ -133,6 +134,8 @@ namespace DidYouLikeIt.Pages
             ContentPanel.Children.Clear ();
             ContentPanel.Visibility = System.Windows.Visibility.Collapsed;
             pollStatusChart.Visibility = System.Windows.Visibility.Visible;
+            // The counts come from the back end's answer, which replaced the poll before this runs.
+            pollStatusChart.Series.Add(new ColumnSeries { ItemsSource = _viewModel.PollOptions, IndependentValuePath = "Name", DependentValuePath = "Count" });
 
             var sp = new StackPanel (); 
             // Placed in row 1, the same row as the now-collapsed button panel.

@@ -1,0 +1,114 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace DidYouLikeIt.Tests
+{
+    /// <summary>
+    /// Each test runs the app on the stand-in phone, as a user does, against the back end's
+    /// replacement started once in this process; the app's requests reach it through the proxy.
+    /// </summary>
+    public abstract class PhoneTests : IDisposable
+    {
+        protected const string Prompt = "Point camera to a Did you like it? QR code to cast your response to the poll";
+        protected static readonly string ResponseError = DyliAppResources.DyliBackEndResponseError;
+        private static readonly StringWriter Output = new StringWriter();
+        protected static readonly WebProxy BackEnd = StartBackEnd();
+        protected readonly Phone Phone = new Phone();
+        private int mark;
+
+        static PhoneTests()
+        {
+            Console.SetOut(TextWriter.Synchronized(Output));
+        }
+
+        protected PhoneTests()
+        {
+            WebRequest.DefaultWebProxy = BackEnd;
+            Phone.Launch();
+            Until(Prompt);
+        }
+
+        private static WebProxy StartBackEnd()
+        {
+            var url = "http://127.0.0.1:" + FreePort();
+            var entry = Assembly.Load("DyliBackEnd").EntryPoint;
+            new Thread(() => entry.Invoke(null, new object[] { new[] { "--urls", url } })) { IsBackground = true }.Start();
+            var watch = Stopwatch.StartNew();
+            while (true)
+            {
+                try
+                {
+                    new TcpClient("127.0.0.1", new Uri(url).Port).Dispose();
+                    return new WebProxy(url);
+                }
+                catch (SocketException) when (watch.Elapsed < TimeSpan.FromSeconds(30))
+                {
+                    Thread.Sleep(100);
+                }
+            }
+        }
+
+        protected static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>
+        /// Types a command into the phone; Printed looks only at what is printed after it.
+        /// </summary>
+        protected void Do(string command)
+        {
+            lock (Output)
+                mark = Output.GetStringBuilder().Length;
+            Phone.Do(command);
+        }
+
+        /// <summary>
+        /// Waits until the screen shows every text, and returns it.
+        /// </summary>
+        protected string Until(params string[] texts)
+        {
+            var watch = Stopwatch.StartNew();
+            string screen;
+            while (!Array.TrueForAll(texts, (screen = Phone.Show()).Contains))
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The screen never showed " + string.Join(", ", texts) + ":\n" + screen);
+                Thread.Sleep(50);
+            }
+            return screen;
+        }
+
+        /// <summary>
+        /// Waits until the phone has printed the text since the last command.
+        /// </summary>
+        protected void Printed(string text)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!Output.ToString().Substring(mark).Contains(text))
+            {
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text);
+                Thread.Sleep(50);
+            }
+        }
+
+        public void Dispose()
+        {
+            Phone.Do("point");
+            while (!Phone.Closed)
+                Phone.Do("back");
+            WebRequest.DefaultWebProxy = BackEnd;
+        }
+    }
+}
