@@ -309,9 +309,9 @@ namespace DidYouLikeIt
                 row = new sbyte[Width];
             }
 
-            for (int x = 0; x < Height; x++)
+            for (int x = 0; x < Width; x++)
             {
-                row[x] = (sbyte)PreviewBufferY[x * Width + y];
+                row[x] = (sbyte)PreviewBufferY[y * Width + x];
             }
                 
             return row;

@@ -23,6 +23,7 @@ public class Phone
 {
     private const string Commands = "commands: show, tap N, menu TEXT, back, point FILE.pgm (point alone: nothing), halfpress, deactivate, activate";
     private static Thread uiThread;
+    private static Phone launched;
     private App app;
     private List<Uri> journal;
     private Dictionary<string, KeyValuePair<Type, byte[]>> keptState;
@@ -44,13 +45,14 @@ public class Phone
     /// </summary>
     public void Launch()
     {
+        launched = this;
         if (uiThread == null || !uiThread.IsAlive)
         {
             uiThread = new Thread(() =>
             {
                 var ex = Deployment.Current.Dispatcher.Run();
                 Console.WriteLine("[app closed] unhandled exception: " + ex);
-                Closed = true;
+                launched.Closed = true;
             }) { IsBackground = true };
             uiThread.Start();
         }
@@ -124,7 +126,7 @@ public class Phone
     {
         string text = null;
         Run(() => text = Screen(new List<Action>()));
-        return text;
+        return text ?? "(the app closed)\n";
     }
 
     /// <summary>
