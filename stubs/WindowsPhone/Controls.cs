@@ -216,14 +216,14 @@ namespace System.Windows.Controls
         /// </summary>
         public bool Navigate(Uri source)
         {
-            Deployment.Current.Dispatcher.BeginInvoke(() => Show(source, null, NavigationMode.New));
+            Deployment.Current.Dispatcher.BeginInvoke(() => Show(source, null, false));
             return true;
         }
 
         public void GoBack()
         {
             var entry = backStack.Pop();
-            Show(entry.Key, entry.Value, NavigationMode.Back);
+            Show(entry.Key, entry.Value, true);
         }
 
         /// <summary>
@@ -247,28 +247,28 @@ namespace System.Windows.Controls
         {
             var current = Content as Page;
             if (current != null)
-                current.NavigatingFrom(new NavigatingCancelEventArgs(null, NavigationMode.Back));
+                current.NavigatingFrom(new NavigatingCancelEventArgs());
         }
 
-        private void Show(Uri source, Page page, NavigationMode mode)
+        private void Show(Uri source, Page page, bool back)
         {
             var current = Content as Page;
             if (current != null)
-                current.NavigatingFrom(new NavigatingCancelEventArgs(source, mode));
+                current.NavigatingFrom(new NavigatingCancelEventArgs());
             try
             {
                 page = page ?? CreatePage(source);
             }
             catch (Exception ex)
             {
-                var failed = new NavigationFailedEventArgs(source, ex);
+                var failed = new NavigationFailedEventArgs(ex);
                 if (NavigationFailed != null)
                     NavigationFailed(this, failed);
                 if (!failed.Handled)
                     throw;
                 return;
             }
-            if (current != null && mode == NavigationMode.New)
+            if (current != null && !back)
                 backStack.Push(new KeyValuePair<Uri, Page>(CurrentSource, current));
             CurrentSource = source;
             Content = page;
@@ -299,8 +299,6 @@ namespace System.Windows.Navigation
 {
     using System.Windows.Controls;
 
-    public enum NavigationMode { New, Back }
-
     public class NavigationEventArgs : EventArgs
     {
         public NavigationEventArgs(object content, Uri uri)
@@ -316,26 +314,14 @@ namespace System.Windows.Navigation
 
     public class NavigatingCancelEventArgs : EventArgs
     {
-        public NavigatingCancelEventArgs(Uri uri, NavigationMode mode)
-        {
-            Uri = uri;
-            NavigationMode = mode;
-        }
-
-        public Uri Uri { get; private set; }
-
-        public NavigationMode NavigationMode { get; private set; }
     }
 
     public class NavigationFailedEventArgs : EventArgs
     {
-        public NavigationFailedEventArgs(Uri uri, Exception exception)
+        public NavigationFailedEventArgs(Exception exception)
         {
-            Uri = uri;
             Exception = exception;
         }
-
-        public Uri Uri { get; private set; }
 
         public Exception Exception { get; private set; }
 

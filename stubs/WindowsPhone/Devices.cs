@@ -10,15 +10,12 @@ namespace Microsoft.Devices
 {
     public class CameraOperationCompletedEventArgs : EventArgs
     {
-        public CameraOperationCompletedEventArgs(bool succeeded, Exception exception)
+        public CameraOperationCompletedEventArgs(bool succeeded)
         {
             Succeeded = succeeded;
-            Exception = exception;
         }
 
         public bool Succeeded { get; private set; }
-
-        public Exception Exception { get; private set; }
     }
 
     public static class CameraButtons
@@ -65,7 +62,7 @@ namespace Microsoft.Devices
                 initialized = true;
                 var handler = Initialized;
                 if (!disposed && handler != null)
-                    handler(this, new CameraOperationCompletedEventArgs(true, null));
+                    handler(this, new CameraOperationCompletedEventArgs(true));
             });
         }
 
