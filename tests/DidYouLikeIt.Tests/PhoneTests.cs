@@ -98,7 +98,7 @@ namespace DidYouLikeIt.Tests
             var watch = Stopwatch.StartNew();
             while (!Output.ToString().Substring(mark).Contains(text))
             {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text);
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text + ":\n" + Output.ToString().Substring(mark));
                 Thread.Sleep(50);
             }
         }
