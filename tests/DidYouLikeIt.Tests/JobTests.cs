@@ -81,7 +81,7 @@ namespace DidYouLikeIt.Tests
         [Fact]
         public void UnreachableBackEndShowsTheErrorAndTheAppGoesOn()
         {
-            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + FreePort());
+            WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:1");
             Do("menu services");
             Printed("[message box] " + ResponseError);
             Assert.False(Phone.Closed);

@@ -56,7 +56,7 @@ namespace DidYouLikeIt.Tests
             }
         }
 
-        protected static int FreePort()
+        private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

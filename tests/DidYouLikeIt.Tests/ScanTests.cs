@@ -55,6 +55,8 @@ namespace DidYouLikeIt.Tests
             Point("http://api.polls.example:8080/api/99");
             Printed("[message box] " + ResponseError);
             Do("point");
+            // A poll request still on its way fails and starts the camera again before the app closes.
+            Thread.Sleep(600);
             Until(Prompt);
             Assert.StartsWith("page /Pages/MainPage.xaml", Phone.Show());
         }
