@@ -20,13 +20,14 @@ namespace DidYouLikeIt.Tests
         protected const string Prompt = "Point camera to a Did you like it? QR code to cast your response to the poll";
         protected static readonly string ResponseError = DyliAppResources.DyliBackEndResponseError;
         private static readonly StringWriter Output = new StringWriter();
+        private static readonly TextWriter SynchronizedOutput = TextWriter.Synchronized(Output);
         protected static readonly WebProxy BackEnd = StartBackEnd();
         protected readonly Phone Phone = new Phone();
         private int mark;
 
         static PhoneTests()
         {
-            Console.SetOut(TextWriter.Synchronized(Output));
+            Console.SetOut(SynchronizedOutput);
         }
 
         protected PhoneTests()
@@ -70,8 +71,7 @@ namespace DidYouLikeIt.Tests
         /// </summary>
         protected void Do(string command)
         {
-            lock (Output)
-                mark = Output.GetStringBuilder().Length;
+            mark = PrintedText().Length;
             Phone.Do(command);
         }
 
@@ -96,11 +96,20 @@ namespace DidYouLikeIt.Tests
         protected void Printed(string text)
         {
             var watch = Stopwatch.StartNew();
-            while (!Output.ToString().Substring(mark).Contains(text))
+            while (!PrintedText().Substring(mark).Contains(text))
             {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text + ":\n" + Output.ToString().Substring(mark));
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text + ":\n" + PrintedText().Substring(mark));
                 Thread.Sleep(50);
             }
+        }
+
+        /// <summary>
+        /// All the phone printed; the synchronized writer locks itself while it writes.
+        /// </summary>
+        private static string PrintedText()
+        {
+            lock (SynchronizedOutput)
+                return Output.ToString();
         }
 
         public void Dispose()
