@@ -129,9 +129,6 @@ namespace DidYouLikeIt.DyliBackEndAccess
                                         MessageBox.Show(
                                         DyliAppResources.DyliBackEndResponseError);
                                     });
-                // Rethrown after notifying the user; this runs on the request's worker thread, not
-                // inside a caller's try block.
-                throw;
             }
         }
 
@@ -157,12 +154,10 @@ namespace DidYouLikeIt.DyliBackEndAccess
             }
             catch (WebException)
             {
-                GlobalLoading.Instance.IsLoading = false;
                 MessageBox.Show(DyliAppResources.DyliBackEndConnectionError);
             }
             catch (Exception)
             {
-                GlobalLoading.Instance.IsLoading = false;
                 MessageBox.Show(DyliAppResources.GeneralWebRequestError);
                 throw;
             }
@@ -213,14 +208,14 @@ namespace DidYouLikeIt.DyliBackEndAccess
                             }
                             else
                             {
-                                // Clears one loading count here, and the success path below clears
-                                // another, so a null response decrements twice.
+                                // The vote is not reported as submitted.
                                 UIThread.Invoke(() =>
                                     {
                                         GlobalLoading.Instance.IsLoading = false;
                                         MessageBox.Show(
                                         DyliAppResources.DyliBackEndResponseError);
                                     });
+                                return;
                             }
                         }
                     }
@@ -232,7 +227,7 @@ namespace DidYouLikeIt.DyliBackEndAccess
                                                 MessageBox.Show(
                                                 DyliAppResources.DyliBackEndResponseError);
                                             });
-                        throw;
+                        return;
                     }
                 }
 
@@ -288,12 +283,10 @@ namespace DidYouLikeIt.DyliBackEndAccess
             }
             catch (WebException)
             {
-                GlobalLoading.Instance.IsLoading = false;
                 MessageBox.Show(DyliAppResources.DyliBackEndConnectionError);
             }
             catch (Exception)
             {
-                GlobalLoading.Instance.IsLoading = false;
                 MessageBox.Show(DyliAppResources.GeneralWebRequestError);
                 throw;
             }
@@ -315,34 +308,34 @@ namespace DidYouLikeIt.DyliBackEndAccess
                     using (var reader = new JsonTextReader(new StreamReader(responseStream)))
                     {
                         var resp = serializer.Deserialize<Poll>(reader);
-                        // Stays -1 when the body deserializes to null, which is reported as a
-                        // connectivity error below.
-                        int pollIdx = -1;
-                        if (resp != null)
+                        // Polls is bound to the list page, so it is read and changed on the UI
+                        // thread.
+                        UIThread.Invoke(() =>
                         {
-                            foreach (PollViewModel poll in App.PollsViewModel.Polls)
+                            // Stays -1 when the body deserializes to null, which is reported as a
+                            // connectivity error below.
+                            int pollIdx = -1;
+                            if (resp != null)
                             {
-                                if (poll.Id == resp.Id)
+                                foreach (PollViewModel poll in App.PollsViewModel.Polls)
                                 {
-                                    // Polls is read and changed here on the worker thread, not
-                                    // through UIThread.
-                                    pollIdx = App.PollsViewModel.Polls.IndexOf(poll);
-                                    break;
+                                    if (poll.Id == resp.Id)
+                                    {
+                                        pollIdx = App.PollsViewModel.Polls.IndexOf(poll);
+                                        break;
+                                    }
+                                }
+
+                                // poll is not there, add the new one
+                                if (pollIdx == -1)
+                                {
+                                    var newPoll = new PollViewModel(resp);
+                                    App.PollsViewModel.Polls.Add(newPoll);
+                                    // The new poll was appended, so its index is the last one.
+                                    pollIdx = App.PollsViewModel.Polls.Count - 1;
                                 }
                             }
 
-                            // poll is not there, add the new one
-                            if (pollIdx == -1)
-                            {
-                                var newPoll = new PollViewModel(resp);
-                                App.PollsViewModel.Polls.Add(newPoll);
-                                // The new poll was appended, so its index is the last one.
-                                pollIdx = App.PollsViewModel.Polls.Count - 1;
-                            }
-                        }
-
-                        UIThread.Invoke(() =>
-                        {
                             if (pollIdx >= 0)
                             {
                                 // Opening the page before clearing loading keeps the indicator up
@@ -379,7 +372,6 @@ namespace DidYouLikeIt.DyliBackEndAccess
                     GlobalLoading.Instance.IsLoading = false;
                     MessageBox.Show(DyliAppResources.GeneralWebRequestError);
                 });
-                throw;
             }
         }
 

@@ -84,6 +84,8 @@ namespace DidYouLikeIt.Pages
 		}
 
         private PollViewModel _viewModel;
+        // The thank-you panel last added to row 1, taken away when the vote is shown again.
+        private StackPanel _responsePanel;
 
         public PollResponsePage()
         {
@@ -135,12 +137,15 @@ namespace DidYouLikeIt.Pages
             ContentPanel.Visibility = System.Windows.Visibility.Collapsed;
             pollStatusChart.Visibility = System.Windows.Visibility.Visible;
             // The counts come from the back end's answer, which replaced the poll before this runs.
+            pollStatusChart.Series.Clear();
             pollStatusChart.Series.Add(new ColumnSeries { ItemsSource = _viewModel.PollOptions, IndependentValuePath = "Name", DependentValuePath = "Count" });
 
             var sp = new StackPanel (); 
             // Placed in row 1, the same row as the now-collapsed button panel.
             Grid.SetRow (sp, 1);
-            LayoutRoot.Children.Add (sp);
+            if (_responsePanel != null)
+                LayoutRoot.Children.Remove (_responsePanel);
+            LayoutRoot.Children.Add (_responsePanel = sp);
 
 			TextBlock tHeader = new TextBlock();
 			tHeader.Text = DyliAppResources.PollResponsePageThankForVoting;

@@ -45,7 +45,7 @@ namespace DidYouLikeIt.ViewModels
         {
             if (poll == null)
                 throw new ArgumentNullException("PollViewModel cannot be constructed with a null poll");
-            this.poll = poll;
+            Poll = poll;
             // -1 means no vote yet; PollResponsePage shows the result only when this is 0 or more.
             SelectedPollOption = -1;
         }

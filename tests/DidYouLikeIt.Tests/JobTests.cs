@@ -1,4 +1,5 @@
 using System.Net;
+using System.Threading;
 using Xunit;
 
 namespace DidYouLikeIt.Tests
@@ -53,6 +54,28 @@ namespace DidYouLikeIt.Tests
             Do("back");
             Do("tap 1");
             Until("Thanks for your vote!\nFine\n");
+        }
+
+        [Fact]
+        public void VoteTheBackEndAnswersUnreadablyShowsOneErrorAndNoThanks()
+        {
+            Do("menu services");
+            Until("[3] How was your stay?");
+            var bodies = new[] { "null", "[]" };
+            for (int poll = 1; poll <= bodies.Length; poll++)
+            {
+                BackEndAnswers(bodies[poll - 1]);
+                Do("tap " + poll);
+                Until("[2] ");
+                Do("tap 2");
+                Printed("[message box] " + ResponseError);
+                Thread.Sleep(500);
+                var printed = Printed("[message box] " + ResponseError);
+                Assert.Equal(printed.IndexOf("[message box]"), printed.LastIndexOf("[message box]"));
+                Assert.DoesNotContain("Thanks for your vote!", Until("[2] "));
+                Do("back");
+                Until("[3] How was your stay?");
+            }
         }
 
         [Fact]

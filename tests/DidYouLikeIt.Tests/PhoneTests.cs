@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Http;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -57,6 +59,18 @@ namespace DidYouLikeIt.Tests
             }
         }
 
+        /// <summary>
+        /// Sends the app's next requests to a back end that answers each of them with the body.
+        /// </summary>
+        protected static void BackEndAnswers(string body)
+        {
+            var url = "http://127.0.0.1:" + FreePort();
+            var app = WebApplication.Create(new[] { "--urls", url });
+            app.Run(context => context.Response.WriteAsync(body));
+            app.StartAsync().Wait();
+            WebRequest.DefaultWebProxy = new WebProxy(url);
+        }
+
         private static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
@@ -91,9 +105,9 @@ namespace DidYouLikeIt.Tests
         }
 
         /// <summary>
-        /// Waits until the phone has printed the text since the last command.
+        /// Waits until the phone has printed the text since the last command, and returns all it printed since.
         /// </summary>
-        protected void Printed(string text)
+        protected string Printed(string text)
         {
             var watch = Stopwatch.StartNew();
             while (!PrintedText().Substring(mark).Contains(text))
@@ -101,6 +115,7 @@ namespace DidYouLikeIt.Tests
                 Assert.True(watch.Elapsed < TimeSpan.FromSeconds(10), "The phone never printed " + text + ":\n" + PrintedText().Substring(mark));
                 Thread.Sleep(50);
             }
+            return PrintedText().Substring(mark);
         }
 
         /// <summary>
