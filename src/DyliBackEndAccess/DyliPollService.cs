@@ -78,13 +78,13 @@ namespace DidYouLikeIt.DyliBackEndAccess
                     {
                         // The body must be a JSON array of polls; anything else throws and falls
                         // to the general handler.
-                        JArray o = JArray.Load(jsonReader);
-                        var polls = new System.Collections.Generic.List<Poll>(o.Count);
-                        for (int i = 0; i < o.Count; i++)
+                        JArray pollArray = JArray.Load(jsonReader);
+                        var polls = new System.Collections.Generic.List<Poll>(pollArray.Count);
+                        for (int i = 0; i < pollArray.Count; i++)
                         {
                             // Each element is reserialized and read separately so one element maps
                             // to one Poll; a null element yields a null entry, skipped below.
-                            using (var reader = new JsonTextReader(new StringReader(o[i].ToString())))
+                            using (var reader = new JsonTextReader(new StringReader(pollArray[i].ToString())))
                             {
                                 polls.Add(serializer.Deserialize<Poll>(reader));
                             }
@@ -149,7 +149,7 @@ namespace DidYouLikeIt.DyliBackEndAccess
                 var webRequestState = new DyliApiRequestState();
                 webRequestState.AsyncRequest = httpWebRequest;
                 
-                httpWebRequest.BeginGetResponse(result => GetRespondToPollResponse(result), webRequestState);
+                httpWebRequest.BeginGetResponse(result => HandleRespondToPollResponse(result), webRequestState);
                 GlobalLoading.Instance.IsLoading = true;
             }
             catch (WebException)
@@ -169,7 +169,7 @@ namespace DidYouLikeIt.DyliBackEndAccess
                 DeviceProperties.DeviceUniqueId();
         }
 
-        private void GetRespondToPollResponse(IAsyncResult result)
+        private void HandleRespondToPollResponse(IAsyncResult result)
         {
             DyliApiRequestState requestState = (DyliApiRequestState)result.AsyncState;
             HttpWebRequest request = requestState.AsyncRequest;
@@ -189,7 +189,6 @@ namespace DidYouLikeIt.DyliBackEndAccess
                             var resp = serializer.Deserialize<Poll>(reader);
                             if (resp != null)
                             {
-                                Action action = null;
                                 // The loop index is captured by the lambda; break right after
                                 // Invoke keeps i at the matched index, so the assignment targets
                                 // the found poll.
@@ -197,11 +196,7 @@ namespace DidYouLikeIt.DyliBackEndAccess
                                 {
                                     if (App.PollsViewModel.Polls[i].Id == resp.Id) 
                                     {
-                                        if (action == null) 
-                                        {
-                                            action = () => App.PollsViewModel.Polls[i].Poll = resp;
-                                        }
-                                        UIThread.Invoke(action);
+                                        UIThread.Invoke(() => App.PollsViewModel.Polls[i].Poll = resp);
                                         break;
                                     }
                                 }
@@ -329,8 +324,7 @@ namespace DidYouLikeIt.DyliBackEndAccess
                                 // poll is not there, add the new one
                                 if (pollIdx == -1)
                                 {
-                                    var newPoll = new PollViewModel(resp);
-                                    App.PollsViewModel.Polls.Add(newPoll);
+                                    App.PollsViewModel.Polls.Add(new PollViewModel(resp));
                                     // The new poll was appended, so its index is the last one.
                                     pollIdx = App.PollsViewModel.Polls.Count - 1;
                                 }
