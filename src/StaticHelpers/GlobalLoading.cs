@@ -13,7 +13,7 @@ namespace DidYouLikeIt.StaticHelpers
     public class GlobalLoading
     {
         private ProgressIndicator _mangoIndicator;
-        private static GlobalLoading _in;
+        private static GlobalLoading _instance;
         private int _loadingCount;
 
         private GlobalLoading()
@@ -31,8 +31,7 @@ namespace DidYouLikeIt.StaticHelpers
 
         void OnRootFrameNavigated(object sender, NavigationEventArgs e)
         {
-            object content = e.Content;
-            PhoneApplicationPage page = content as PhoneApplicationPage;
+            PhoneApplicationPage page = e.Content as PhoneApplicationPage;
 
             if (page != null)
             {
@@ -46,7 +45,7 @@ namespace DidYouLikeIt.StaticHelpers
             {
                 // Lazily created on first use; not guarded against concurrent first access, so use
                 // it from the UI thread.
-                return _in ?? (_in = new GlobalLoading());
+                return _instance ?? (_instance = new GlobalLoading());
             }
         }
 

@@ -16,11 +16,10 @@ namespace DidYouLikeIt.StaticHelpers
         public ThemeableImage()
         {
             _rectangle = new Rectangle();
-            object brush = Application.Current.Resources["PhoneBackgroundBrush"];
-            var curBrush = brush as SolidColorBrush;
+            var curBrush = Application.Current.Resources["PhoneBackgroundBrush"] as SolidColorBrush;
             // Opaque white background means the light theme, so the shape is drawn black; any
             // other background gets white. A missing or non-solid brush throws here.
-            if (curBrush.Color == Color.FromArgb(255, 255, 255, 255))
+            if (curBrush.Color == Colors.White)
             {
                 _rectangle.Fill = new SolidColorBrush(Colors.Black);
             }
