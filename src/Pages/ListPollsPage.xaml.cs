@@ -30,22 +30,22 @@ namespace DidYouLikeIt.Pages
         private void ListBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // If selected index is -1 (no selection) do nothing
-            var item = sender as ListBox;
+            var listBox = sender as ListBox;
             // A null cast result or a null SelectedItem (as after the reset to -1 below) is
             // ignored, so the reset does not open a page again.
-            if (item == null)
+            if (listBox == null)
                 return;
  
-            var poll = item.SelectedItem as PollViewModel;
+            var poll = listBox.SelectedItem as PollViewModel;
             if (poll == null)
                 return;
  
             // The selected index is passed rather than the poll, because the response page looks
             // the poll up again by index in App.PollsViewModel.Polls.
-            PollResponsePage.OpenPollResponsePage(item.SelectedIndex);
+            PollResponsePage.OpenPollResponsePage(listBox.SelectedIndex);
  
             // Reset selected index to return selection to "no selection"
-            item.SelectedIndex = -1;
+            listBox.SelectedIndex = -1;
         }
     }
 }

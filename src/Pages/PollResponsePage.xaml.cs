@@ -175,8 +175,8 @@ namespace DidYouLikeIt.Pages
         /// </summary>
         public static void OpenPollResponsePage(int pollIndexInPollsViewModel)
         {
-            var pageRelativeUri = new Uri((string.Format(CultureInfo.InvariantCulture, "/Pages/PollResponsePage.xaml?pollIdx={0}", pollIndexInPollsViewModel)), UriKind.Relative); 
-            ((PhoneApplicationFrame)(Application.Current.RootVisual)).Navigate(pageRelativeUri); 
+            var pageRelativeUri = new Uri(string.Format(CultureInfo.InvariantCulture, "/Pages/PollResponsePage.xaml?pollIdx={0}", pollIndexInPollsViewModel), UriKind.Relative); 
+            ((PhoneApplicationFrame)Application.Current.RootVisual).Navigate(pageRelativeUri); 
         }
     }
 }

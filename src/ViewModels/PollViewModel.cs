@@ -12,7 +12,7 @@ namespace DidYouLikeIt.ViewModels
     [DataContract]
     public class PollViewModel: ViewModelBase
     {
-        private DidYouLikeIt.DyliBackEndAccess.DyliModel.Poll poll;
+        private Poll poll;
  
         [DataMember]
         public Poll Poll
